@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.VisualStudio.TemplateWizard;
+using Microsoft.Win32;
+using VSIXProject;
+using Xunit;
+
+// The dialog keeps its results in static fields, so no two tests may run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public class WizardTests : IDisposable
+    {
+        private const string Key = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Renvadex\\";
+
+        public WizardTests()
+        {
+            this.Dispose();
+        }
+
+        public void Dispose()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\Renvadex", false);
+        }
+
+        // Runs the wizard as Visual Studio does, while a timer plays the user on the open dialog.
+        private static Dictionary<string, string> RunWizard(Action<UserInputForm> user)
+        {
+            var replacements = new Dictionary<string, string>();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                var form = Application.OpenForms.OfType<UserInputForm>().FirstOrDefault();
+                if (form != null)
+                {
+                    timer.Stop();
+                    user(form);
+                }
+            };
+            timer.Start();
+            new WizardImplementation().RunStarted(null, replacements, WizardRunKind.AsNewProject, new object[0]);
+            timer.Dispose();
+            return replacements;
+        }
+
+        private static T Find<T>(Control parent, string text) where T : Control
+        {
+            foreach (Control control in parent.Controls)
+            {
+                if (control is T && (text == null || control.Text == text))
+                {
+                    return (T)control;
+                }
+                var inner = Find<T>(control, text);
+                if (inner != null)
+                {
+                    return inner;
+                }
+            }
+            return null;
+        }
+
+        private static void Accept(Form form)
+        {
+            Find<Button>(form, "Accept and Close").PerformClick();
+        }
+
+        private static void PressReturn(TextBox box)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(box, new object[] { new KeyEventArgs(Keys.Return) });
+        }
+
+        [Fact]
+        public void RunStartedFillsPlaceholdersFromTheDialog()
+        {
+            Registry.SetValue(Key + "Flac3d700", "appdata", "/opt/flac3d");
+            Registry.SetValue(Key + "pfc700", "appdata", "/opt/pfc");
+
+            var replacements = RunWizard(form =>
+            {
+                Find<TextBox>(form, null).Text = "fred";
+                Find<RadioButton>(form, "PFC").PerformClick();
+                Accept(form);
+            });
+
+            Assert.Equal("fred", replacements["$modelkeyword$"]);
+            Assert.Equal("Fred", replacements["$classname$"]);
+            Assert.Equal("/opt/pfc", replacements["$userinstalldir$"]);
+        }
+
+        [Fact]
+        public void EmptyKeywordFallsBackToTest()
+        {
+            Registry.SetValue(Key + "pfc700", "appdata", "/opt/pfc");
+
+            var replacements = RunWizard(Accept);
+
+            Assert.Equal("test", replacements["$modelkeyword$"]);
+            Assert.Equal("Test", replacements["$classname$"]);
+        }
+
+        [Fact]
+        public void ReturnAcceptsATypedKeywordAndIgnoresAnEmptyOne()
+        {
+            bool openAfterEmptyReturn = false;
+            var replacements = RunWizard(form =>
+            {
+                var box = Find<TextBox>(form, null);
+                PressReturn(box);
+                openAfterEmptyReturn = form.Visible;
+                box.Text = "granite";
+                PressReturn(box);
+            });
+
+            Assert.True(openAfterEmptyReturn);
+            Assert.Equal("granite", replacements["$modelkeyword$"]);
+            Assert.Equal("Granite", replacements["$classname$"]);
+        }
+
+        [Fact]
+        public void DefaultProductFollowsPriorityAndMissingOnesCannotBeChosen()
+        {
+            using (var form = new UserInputForm("/opt/flac3d", "/opt/3dec", "/opt/pfc"))
+            {
+                Assert.Equal("/opt/flac3d", UserInputForm.InstallDirectory);
+            }
+            using (var form = new UserInputForm("null", "/opt/3dec", "/opt/pfc"))
+            {
+                Assert.Equal("/opt/pfc", UserInputForm.InstallDirectory);
+                Assert.True(Find<RadioButton>(form, "PFC").Checked);
+                Assert.False(Find<RadioButton>(form, "FLAC3D").Enabled);
+            }
+        }
+
+        [Fact]
+        public void MissingKeysLeaveTheirProductsAtNull()
+        {
+            Registry.SetValue(Key + "3dec700", "appdata", "/opt/3dec");
+
+            bool flac3dEnabled = true;
+            var replacements = RunWizard(form =>
+            {
+                flac3dEnabled = Find<RadioButton>(form, "FLAC3D").Enabled;
+                Accept(form);
+            });
+
+            Assert.False(flac3dEnabled);
+            Assert.Equal("/opt/3dec", replacements["$userinstalldir$"]);
+        }
+    }
+}
