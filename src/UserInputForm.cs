@@ -21,6 +21,7 @@ namespace VSIXProject
 
         private System.Windows.Forms.TextBox textBox1;
         private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button button2;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.GroupBox groupBox;
@@ -115,6 +116,13 @@ namespace VSIXProject
             button1.Size = new System.Drawing.Size(button1.PreferredSize.Width, button1.PreferredSize.Height);
             button1.Click += new EventHandler(button1_Click);
             this.Controls.Add(button1);
+
+            button2 = new System.Windows.Forms.Button();
+            button2.Text = "Cancel";
+            button2.Location = new System.Drawing.Point(button1.Location.X + button1.Size.Width + 10, button1.Location.Y);
+            button2.Size = new System.Drawing.Size(button2.PreferredSize.Width, button2.PreferredSize.Height);
+            button2.Click += new EventHandler(button2_Click);
+            this.Controls.Add(button2);
 
             // Adds a quarter margin to the width of the help text and to the height down to the
             // button's bottom edge.

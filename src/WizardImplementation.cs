@@ -80,10 +80,13 @@ namespace VSIXProject
                 replacementsDictionary.Add("$userinstalldir$", dir);
 
             }
+            catch (WizardBackoutException)
+            {
+                // A cancel leaves the method, so Visual Studio backs out of making the project.
+                throw;
+            }
             catch (Exception e)
             {
-                // Every exception is caught here, including the backout exception, so a cancel
-                // shows a message and generation continues.
                 MessageBox.Show(e.ToString());
             }
         }

@@ -28,22 +28,45 @@ namespace Tests
         }
 
         // Runs the wizard as Visual Studio does, while a timer plays the user on the open dialog.
-        private static Dictionary<string, string> RunWizard(Action<UserInputForm> user)
+        // Any form still open after that, such as an error's message box, is closed, and a fault
+        // in the user's part is reported, so a fault fails the test instead of hanging it.
+        private static Dictionary<string, string> RunWizard(Action<UserInputForm> user,
+            Dictionary<string, string> replacements = null)
         {
-            var replacements = new Dictionary<string, string>();
+            replacements = replacements ?? new Dictionary<string, string>();
+            bool acted = false;
+            Exception failure = null;
             var timer = new Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
-                var form = Application.OpenForms.OfType<UserInputForm>().FirstOrDefault();
-                if (form != null)
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault();
+                if (form is UserInputForm && !acted)
                 {
-                    timer.Stop();
-                    user(form);
+                    acted = true;
+                    try
+                    {
+                        user((UserInputForm)form);
+                    }
+                    catch (Exception error)
+                    {
+                        failure = error;
+                    }
+                }
+                else if (form != null)
+                {
+                    form.Close();
                 }
             };
             timer.Start();
-            new WizardImplementation().RunStarted(null, replacements, WizardRunKind.AsNewProject, new object[0]);
-            timer.Dispose();
+            try
+            {
+                new WizardImplementation().RunStarted(null, replacements, WizardRunKind.AsNewProject, new object[0]);
+            }
+            finally
+            {
+                timer.Dispose();
+                Assert.Null(failure);
+            }
             return replacements;
         }
 
@@ -91,6 +114,17 @@ namespace Tests
             Assert.Equal("fred", replacements["$modelkeyword$"]);
             Assert.Equal("Fred", replacements["$classname$"]);
             Assert.Equal("/opt/pfc", replacements["$userinstalldir$"]);
+        }
+
+        [Fact]
+        public void CancelBacksOutWithoutPlaceholders()
+        {
+            var replacements = new Dictionary<string, string>();
+            var error = Assert.Throws<WizardBackoutException>(() => RunWizard(form =>
+                Find<Button>(form, "Cancel").PerformClick(), replacements));
+
+            Assert.Equal("Installation Canceled", error.Message);
+            Assert.Empty(replacements);
         }
 
         [Fact]
