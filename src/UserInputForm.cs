@@ -34,6 +34,8 @@ namespace VSIXProject
             flac3dDir = flac3dDirIn;
             threedecDir = threedecDirIn;
             pfcDir = pfcDirIn;
+            // Only accepting clears this flag, so closing the window any other way cancels.
+            cancelBool = true;
 
             this.Size = new System.Drawing.Size(450,450);
             this.Text = "Renvadex Constutitive Model Setup Wizard";
@@ -167,8 +169,6 @@ namespace VSIXProject
             // Capitalises only the first character: "fred" gives "Fred", and the rest of the
             // keyword is left as typed.
             className = char.ToUpper(modelKeyword[0]) + modelKeyword.Substring(1);
-            // Closing the window with the title bar close box does not touch this flag, so it
-            // keeps its last value.
             cancelBool = false;
             Close();
         }

@@ -88,6 +88,7 @@ namespace VSIXProject
             catch (Exception e)
             {
                 MessageBox.Show(e.ToString());
+                throw new WizardBackoutException(e.Message);
             }
         }
 

@@ -117,7 +117,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CancelBacksOutWithoutPlaceholders()
+        public void CancelTheCloseBoxAndAnErrorBackOutWithoutPlaceholders()
         {
             var replacements = new Dictionary<string, string>();
             var error = Assert.Throws<WizardBackoutException>(() => RunWizard(form =>
@@ -125,6 +125,17 @@ namespace Tests
 
             Assert.Equal("Installation Canceled", error.Message);
             Assert.Empty(replacements);
+
+            // The title-bar close box backs out too, also after an accepted run.
+            RunWizard(Accept);
+            Assert.Throws<WizardBackoutException>(() => RunWizard(form => form.Close(), replacements));
+            Assert.Empty(replacements);
+
+            // A template that already sets $modelkeyword$ makes the run fail: it backs out after
+            // the error is shown.
+            replacements.Add("$modelkeyword$", "granite");
+            Assert.Throws<WizardBackoutException>(() => RunWizard(Accept, replacements));
+            Assert.Single(replacements);
         }
 
         [Fact]
