@@ -63,6 +63,7 @@ namespace VSIXProject
                 inputForm = new UserInputForm(flac3dInstallDirectory, threedecInstallDirectory, pfcInstallDirectory);
                 inputForm.ShowDialog();
                 // Nothing below here will execute until the input form has closed.
+                inputForm.Dispose();
 
                 if (UserInputForm.CancelVal)
                 { throw new WizardBackoutException("Installation Canceled"); }
