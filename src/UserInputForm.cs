@@ -113,8 +113,8 @@ namespace VSIXProject
             button1.Text = "Accept and Close";
             // Centres the button under the span from the left edge to the right side of the group
             // box, e.g. a right edge of 400 and a button width of 80 give X = 160.
-            int a = (groupBox.Location.X + groupBox.Size.Width)/2 - (button1.PreferredSize.Width/2);
-            button1.Location = new System.Drawing.Point(a , groupBox.Location.Y + groupBox.Size.Height + 20);
+            int button1X = (groupBox.Location.X + groupBox.Size.Width)/2 - (button1.PreferredSize.Width/2);
+            button1.Location = new System.Drawing.Point(button1X, groupBox.Location.Y + groupBox.Size.Height + 20);
             button1.Size = new System.Drawing.Size(button1.PreferredSize.Width, button1.PreferredSize.Height);
             button1.Click += new EventHandler(button1_Click);
             this.Controls.Add(button1);
