@@ -206,14 +206,12 @@ namespace VSIXProject
         {
             if (e.KeyCode == Keys.Return)
             {
-                {
-                    modelKeyword = textBox1.Text;
-                    if (modelKeyword.Length == 0)
-                    { return; }
-                    className = char.ToUpper(modelKeyword[0]) + modelKeyword.Substring(1);
-                    cancelBool = false;
-                    Close();
-                }
+                modelKeyword = textBox1.Text;
+                if (modelKeyword.Length == 0)
+                { return; }
+                className = char.ToUpper(modelKeyword[0]) + modelKeyword.Substring(1);
+                cancelBool = false;
+                Close();
             }
         }
     }
